@@ -1,0 +1,4 @@
+namespace BubbleBuster
+{
+    public delegate void Del(int x, int y);
+}
