@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.GamerServices;
 
 using System.Collections.Generic;
 
+using Tetris;
 using XnaUtilities;
 
 namespace Sorting_Blocks_Pro
@@ -28,14 +29,14 @@ namespace Sorting_Blocks_Pro
             m_nApplicationStarts = 0;
             m_bAskedForPurchase = false;
 
-            if (XUUtilities.FileExist("PurchaseInfo.save"))
+            if (Utilities.FileExist("PurchaseInfo.save"))
             {
-                m_nApplicationStarts = XUUtilities.LoadFromFile("PurchaseInfo.save");
+                m_nApplicationStarts = Utilities.LoadFromFile("PurchaseInfo.save");
             }
 
-            if (XUUtilities.FileExist("PurchaseRequestInfo.save"))
+            if (Utilities.FileExist("PurchaseRequestInfo.save"))
             {
-                m_bAskedForPurchase = (XUUtilities.LoadFromFile("PurchaseRequestInfo.save") == 0 ? false : true);
+                m_bAskedForPurchase = (Utilities.LoadFromFile("PurchaseRequestInfo.save") == 0 ? false : true);
             }
 
             m_nApplicationStarts++;
@@ -81,8 +82,8 @@ namespace Sorting_Blocks_Pro
         {
             if (m_bInitialized)
             {
-                XUUtilities.SaveToFile(m_nApplicationStarts.ToString(), "PurchaseInfo.save");
-                XUUtilities.SaveToFile(m_bAskedForPurchase ? "1" : "0", "PurchaseRequestInfo.save");
+                Utilities.SaveToFile(m_nApplicationStarts.ToString(), "PurchaseInfo.save");
+                Utilities.SaveToFile(m_bAskedForPurchase ? "1" : "0", "PurchaseRequestInfo.save");
             }
         }
     }

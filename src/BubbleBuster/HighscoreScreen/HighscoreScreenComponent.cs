@@ -56,11 +56,11 @@ namespace Tetris
             m_nHighscoreNormal = 0;
             m_nHighscoreContinues = 0;
 
-            if (XUUtilities.FileExist("HighscoreNormal.save"))
-                m_nHighscoreNormal = XUUtilities.LoadFromFile("HighscoreNormal.save");
+            if (Utilities.FileExist("HighscoreNormal.save"))
+                m_nHighscoreNormal = Utilities.LoadFromFile("HighscoreNormal.save");
 
-            if (XUUtilities.FileExist("HighscoreContinues.save"))
-                m_nHighscoreContinues = XUUtilities.LoadFromFile("HighscoreContinues.save");
+            if (Utilities.FileExist("HighscoreContinues.save"))
+                m_nHighscoreContinues = Utilities.LoadFromFile("HighscoreContinues.save");
 
             Disable();
             base.Initialize();
@@ -151,8 +151,8 @@ namespace Tetris
 
         public void SaveData()
         {
-            XUUtilities.SaveToFile(m_nHighscoreNormal.ToString(), "HighscoreNormal.save");
-            XUUtilities.SaveToFile(m_nHighscoreContinues.ToString(), "HighscoreContinues.save");
+            Utilities.SaveToFile(m_nHighscoreNormal.ToString(), "HighscoreNormal.save");
+            Utilities.SaveToFile(m_nHighscoreContinues.ToString(), "HighscoreContinues.save");
         }
     }
 }

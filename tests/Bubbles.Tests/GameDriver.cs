@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Bubbles;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
+using Tetris;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Bubbles.Tests
+{
+    // Starts Game1 as Program does and runs its frames; taps and Back go through the stand-in device,
+    // message boxes are answered on standard input.
+    public sealed class GameDriver : IDisposable
+    {
+        public Game1 Game;
+
+        public GameDriver(bool bClearSaves = true)
+        {
+            if (bClearSaves)
+            {
+                ClearSaves();
+            }
+            Console.SetIn(new StringReader(""));
+            Game = new Game1();
+            Frames(3);
+        }
+
+        public MenuScreenComponent Menu
+        {
+            get { return Game.Components.OfType<MenuScreenComponent>().Single(); }
+        }
+
+        public void Frames(int n = 2)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                Game.RunOneFrame();
+            }
+        }
+
+        public void Tap(float x, float y)
+        {
+            TouchPanel.Tap(new Vector2(x, y));
+            Frames();
+        }
+
+        public void Back()
+        {
+            GamePad.PressBack();
+            Frames();
+        }
+
+        // The line that the next message box reads.
+        public static void Answer(string line)
+        {
+            Console.SetIn(new StringReader(line + "\n"));
+        }
+
+        // Waits, without running frames, until the message box has been answered and its callback has run.
+        public static void WaitForAnswer()
+        {
+            for (int i = 0; i < 200 && Console.In.Peek() != -1; i++)
+            {
+                Thread.Sleep(10);
+            }
+            Thread.Sleep(100);
+        }
+
+        // Back in the menu, then what Game.Run does when its loop ends.
+        public void Exit()
+        {
+            Back();
+            typeof(Game).GetMethod("DoExiting", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, null);
+        }
+
+        public void Dispose()
+        {
+            Game.Dispose();
+        }
+
+        public static void ClearSaves()
+        {
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                foreach (string file in store.GetFileNames("*"))
+                {
+                    store.DeleteFile(file);
+                }
+            }
+        }
+
+        public static T Get<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+        }
+
+        public static void Set(object o, string name, object value)
+        {
+            o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(o, value);
+        }
+    }
+}
