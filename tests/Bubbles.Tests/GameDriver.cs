@@ -16,9 +16,11 @@ using Xunit;
 namespace Bubbles.Tests
 {
     // Starts Game1 as Program does and runs its frames; taps and Back go through the stand-in device,
-    // message boxes are answered on standard input.
-    public sealed class GameDriver : IDisposable
+    // message boxes are answered on standard input. A game is kept, undisposed: MonoGame's sound does not start again
+    // in the same process once a game is disposed, and a finalized one crashes it.
+    public sealed class GameDriver
     {
+        static readonly System.Collections.Generic.List<Game1> s_Games = new System.Collections.Generic.List<Game1>();
         public Game1 Game;
 
         public GameDriver(bool bClearSaves = true)
@@ -29,6 +31,7 @@ namespace Bubbles.Tests
             }
             Console.SetIn(new StringReader(""));
             Game = new Game1();
+            s_Games.Add(Game);
             Frames(3);
         }
 
@@ -54,7 +57,7 @@ namespace Bubbles.Tests
         public void Back()
         {
             GamePad.PressBack();
-            Frames();
+            Frames(1);
         }
 
         // The line that the next message box reads.
@@ -78,11 +81,6 @@ namespace Bubbles.Tests
         {
             Back();
             typeof(Game).GetMethod("DoExiting", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, null);
-        }
-
-        public void Dispose()
-        {
-            Game.Dispose();
         }
 
         public static void ClearSaves()

@@ -8,13 +8,11 @@ namespace Bubbles.Tests
         [Fact]
         public void StartShowsTheMenuInTheTrial()
         {
-            using (GameDriver game = new GameDriver())
-            {
-                Assert.True(game.Menu.Enabled && game.Menu.Visible);
-                Assert.Equal((int)MenuScreenComponent.GameState.Menu, game.Menu.m_nGameState);
-                Assert.True(game.Menu.m_bIsTrial);
-                Assert.Contains(game.Game.Components, c => c is AdManager);
-            }
+            GameDriver game = new GameDriver();
+            Assert.True(game.Menu.Enabled && game.Menu.Visible);
+            Assert.Equal((int)MenuScreenComponent.GameState.Menu, game.Menu.m_nGameState);
+            Assert.True(game.Menu.m_bIsTrial);
+            Assert.Contains(game.Game.Components, c => c is AdManager);
         }
     }
 }
