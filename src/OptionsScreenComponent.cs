@@ -32,6 +32,7 @@ namespace Tetris
         int m_nGameType;
 
         DesignScreenComponent m_DesignScreen;
+        SensibilityScreenComponent m_SensibilityScreen;
 
         public OptionsScreenComponent(Game game, string language)
             : base(game)
@@ -39,8 +40,10 @@ namespace Tetris
             m_Language = language;
 
             m_DesignScreen = new DesignScreenComponent(game, language);
+            m_SensibilityScreen = new SensibilityScreenComponent(game, language);
             m_nGameType = (int)GameType.Continues;
             Game.Components.Add(m_DesignScreen);
+            Game.Components.Add(m_SensibilityScreen);
         }
 
         public override void Initialize()
@@ -58,6 +61,11 @@ namespace Tetris
                 {
                     Disable();
                     m_DesignScreen.Enable();
+                },
+                delegate()
+                {
+                    Disable();
+                    m_SensibilityScreen.Enable();
                 }
             };
 
@@ -66,6 +74,11 @@ namespace Tetris
             if (Utilities.FileExist("SoundEffects.save"))
             {
                 m_bPlaySound = (Utilities.LoadStringFromFile("SoundEffects.save") == "On" ? true : false);
+            }
+
+            if (Utilities.FileExist("GameType.save"))
+            {
+                m_nGameType = Utilities.LoadFromFile("GameType.save");
             }
 
             this.Disable();
@@ -117,11 +130,11 @@ namespace Tetris
 
             spriteBatch.DrawString(TitleFont, m_Language == "Ger" ? "Optionen" : "Options", new Vector2(40, 120), Color.White);
 
-            string[] strOptionName = m_Language == "Ger" ? new string[] { "Soundeffekte", "Spielart", "Design" } : new string[] { "Soundeffects", "Game Type", "Design" };
-            string[] strOptionType = m_Language == "Ger" ? new string[] { m_bPlaySound ? "An" : "Aus", m_nGameType == (int)GameType.Normal ? "Normal" : "Fortlaufend", m_DesignScreen.GetDesignColorName() } :
-                                                    new string[] { m_bPlaySound ? "On" : "Off", m_nGameType == (int)GameType.Normal ? "Normal" : "Continues", m_DesignScreen.GetDesignColorName() };
+            string[] strOptionName = m_Language == "Ger" ? new string[] { "Soundeffekte", "Spielart", "Design", "Empfindlichkeit" } : new string[] { "Soundeffects", "Game Type", "Design", "Sensibility" };
+            string[] strOptionType = m_Language == "Ger" ? new string[] { m_bPlaySound ? "An" : "Aus", m_nGameType == (int)GameType.Normal ? "Normal" : "Fortlaufend", m_DesignScreen.GetDesignColorName(), m_SensibilityScreen.GetSensibilityName() } :
+                                                    new string[] { m_bPlaySound ? "On" : "Off", m_nGameType == (int)GameType.Normal ? "Normal" : "Continues", m_DesignScreen.GetDesignColorName(), m_SensibilityScreen.GetSensibilityName() };
 
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 4; i++)
             {
                 spriteBatch.DrawString(MenuFont, strOptionName[i], new Vector2(40, 230 + i * 120 + MenuFont.MeasureString(strOptionName[i]).Y / 2 - 5), Color.White);
 
@@ -157,6 +170,7 @@ namespace Tetris
         public void Enable()
         {
             m_DesignScreen.Disable();
+            m_SensibilityScreen.Disable();
             this.Enabled = true;
             this.Visible = true;
         }
@@ -166,6 +180,7 @@ namespace Tetris
             Utilities.SaveToFile(m_bPlaySound ? "On" : "Off", "SoundEffects.save");
             Utilities.SaveToFile(m_nGameType.ToString(), "GameType.save");
             m_DesignScreen.SaveData();
+            m_SensibilityScreen.SaveData();
         }
     }
 }

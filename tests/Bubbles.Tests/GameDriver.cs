@@ -76,10 +76,12 @@ namespace Bubbles.Tests
             Thread.Sleep(100);
         }
 
-        // Back in the menu, then what Game.Run does when its loop ends.
+        // Back in the menu ends the game's loop; then what Game.Run does when its loop has ended.
         public void Exit()
         {
             Back();
+            object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            Assert.True(Get<int>(platform, "_isExiting") > 0);
             typeof(Game).GetMethod("DoExiting", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, null);
         }
 
