@@ -2,6 +2,7 @@
 // The trial state answers unpaid; a message box is shown on the console and answered on standard input.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Microsoft.Xna.Framework.GamerServices
@@ -18,6 +19,14 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static bool IsScreenSaverEnabled { get; set; }
 
+        private static int s_nOpenBoxes;
+
+        // True while a message box waits for its answer or its callback runs.
+        public static bool IsVisible
+        {
+            get { return s_nOpenBoxes > 0; }
+        }
+
         public static IAsyncResult BeginShowMessageBox(string title, string text, IEnumerable<string> buttons,
             int focusButton, MessageBoxIcon icon, AsyncCallback callback, object state)
         {
@@ -30,6 +39,7 @@ namespace Microsoft.Xna.Framework.GamerServices
             Console.WriteLine("Type the number of a button and press Enter:");
 
             // Read the answer without stopping the game, then hand it to the callback.
+            Interlocked.Increment(ref s_nOpenBoxes);
             Task<int?> box = Task.Run(() =>
             {
                 string line = Console.In.ReadLine();
@@ -40,7 +50,11 @@ namespace Microsoft.Xna.Framework.GamerServices
                 }
                 return null;
             });
-            box.ContinueWith(t => callback?.Invoke(t));
+            box.ContinueWith(t =>
+            {
+                callback?.Invoke(t);
+                Interlocked.Decrement(ref s_nOpenBoxes);
+            });
             return box;
         }
 

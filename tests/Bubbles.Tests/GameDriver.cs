@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using Bubbles;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using Tetris;
@@ -23,16 +24,25 @@ namespace Bubbles.Tests
         static readonly System.Collections.Generic.List<Game1> s_Games = new System.Collections.Generic.List<Game1>();
         public Game1 Game;
 
+        // What the game and its stand-ins wrote on the console since this game started.
+        public StringWriter Output;
+
+        static GameDriver()
+        {
+            Answer("");
+        }
+
         public GameDriver(bool bClearSaves = true)
         {
             if (bClearSaves)
             {
                 ClearSaves();
             }
-            Console.SetIn(new StringReader(""));
+            Console.SetOut(Output = new StringWriter());
             Game = new Game1();
             s_Games.Add(Game);
             Frames(3);
+            WaitForAnswer();
         }
 
         public MenuScreenComponent Menu
@@ -66,14 +76,14 @@ namespace Bubbles.Tests
             Console.SetIn(new StringReader(line + "\n"));
         }
 
-        // Waits, without running frames, until the message box has been answered and its callback has run.
+        // Waits, without running frames, until the open message boxes have been answered and their callbacks have run.
         public static void WaitForAnswer()
         {
-            for (int i = 0; i < 200 && Console.In.Peek() != -1; i++)
+            for (int i = 0; i < 500 && Guide.IsVisible; i++)
             {
                 Thread.Sleep(10);
             }
-            Thread.Sleep(100);
+            Assert.False(Guide.IsVisible);
         }
 
         // Back in the menu ends the game's loop; then what Game.Run does when its loop has ended.
