@@ -103,6 +103,24 @@ namespace Bubbles.Tests
         }
 
         [Fact]
+        public void UndoAfterGameOverGivesTheGameBackAndBackAsksAgain()
+        {
+            GameDriver game = new GameDriver();
+            Feld feld = Play(game, "YBYBYBYBYR", "BYBYBYBYBR");
+            TapBubble(game, 9, 13);
+            TapBubble(game, 9, 13);
+            Assert.True(feld.m_bGameOver);
+            game.Tap(415, 105);
+            Assert.False(feld.m_bGameOver);
+            GameDriver.Answer("1");
+            game.Back();
+            GameDriver.WaitForAnswer();
+            game.Frames();
+            Assert.False(game.Menu.m_GameScreen.m_bShowResults);
+            Assert.Contains("[Return to Menu]", game.Output.ToString());
+        }
+
+        [Fact]
         public void ResultsRestartStartsANewFieldAndReturnToMenuGoesToTheMenu()
         {
             GameDriver game = new GameDriver();

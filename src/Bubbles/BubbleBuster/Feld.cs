@@ -171,7 +171,10 @@ namespace BubbleBuster
                 {
                     SelectZelle(new Vector2(x, y), feld);
                     if (GetAnzahlSelected(feld) >= 2)
+                    {
+                        m_bGameOver = false;
                         return false;
+                    }
                 }
             }
 
