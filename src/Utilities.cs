@@ -84,12 +84,10 @@ namespace Tetris
                         {
                             string data = read.ReadToEnd();
 
-                            for (int i = 0; i < 100000; i++)
+                            int i;
+                            if (int.TryParse(data, out i) && i >= 0 && data == i.ToString())
                             {
-                                if (data == i.ToString())
-                                {
-                                    return i;
-                                }
+                                return i;
                             }
                             return 0;
                         }

@@ -90,16 +90,16 @@ namespace Bubbles.Tests
         {
             GameDriver game = new GameDriver();
             Feld feld = Play(game);
-            feld.SetScore(50);
+            feld.SetScore(100000);
             game.Frames();
             Assert.True(feld.m_bGameOver);
             game.Back();
             Assert.True(game.Menu.m_GameScreen.m_bShowResults);
             game.Back();
             Assert.True(game.Menu.Enabled && !game.Menu.m_GameScreen.Enabled);
-            Assert.Equal(50, game.Menu.m_HighscoreScreen.GetHighscore(1));
+            Assert.Equal(100000, game.Menu.m_HighscoreScreen.GetHighscore(1));
             game.Exit();
-            Assert.Equal(50, new GameDriver(false).Menu.m_HighscoreScreen.GetHighscore(1));
+            Assert.Equal(100000, new GameDriver(false).Menu.m_HighscoreScreen.GetHighscore(1));
         }
 
         [Fact]
