@@ -115,7 +115,7 @@ namespace Bubbles
                 if ((result == 0) && result.HasValue)
                 {
                     m_MenuScreen.m_HighscoreScreen.SetHighscore(m_MenuScreen.m_OptionsScreen.GetGameType(), m_MenuScreen.m_GameScreen.GetHighscore());
-                    m_MenuScreen.m_nGameState = 0;
+                    m_MenuScreen.m_nGameState = (int)MenuScreenComponent.GameState.Menu;
                     m_MenuScreen.m_GameScreen.Disable();
                     m_MenuScreen.Enable();
                     if (m_bIsTrial == true)
@@ -133,11 +133,11 @@ namespace Bubbles
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         protected override void Update(GameTime gameTime)
         {
-            if (m_MenuScreen.m_nGameState == 1)
+            if (m_MenuScreen.m_nGameState == (int)MenuScreenComponent.GameState.Playing)
             {
                 if (m_MenuScreen.m_GameScreen.Enabled == false)
                 {
-                    m_MenuScreen.m_nGameState = 0;
+                    m_MenuScreen.m_nGameState = (int)MenuScreenComponent.GameState.Menu;
                     m_MenuScreen.m_HighscoreScreen.SetHighscore(m_MenuScreen.m_OptionsScreen.GetGameType(), m_MenuScreen.m_GameScreen.GetHighscore());
                     m_MenuScreen.Enable();
                     if (m_bIsTrial == true)
@@ -160,7 +160,7 @@ namespace Bubbles
             // Allows the game to exit
             if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
             {
-                if (m_MenuScreen.m_nGameState == 1)
+                if (m_MenuScreen.m_nGameState == (int)MenuScreenComponent.GameState.Playing)
                 {
                     if (m_MenuScreen.m_GameScreen.Enabled == true)
                     {
@@ -189,7 +189,7 @@ namespace Bubbles
                                 {
                                     m_MenuScreen.m_HighscoreScreen.SetHighscore(m_MenuScreen.m_OptionsScreen.GetGameType(), m_MenuScreen.m_GameScreen.GetHighscore());
                                 }
-                                m_MenuScreen.m_nGameState = 0;
+                                m_MenuScreen.m_nGameState = (int)MenuScreenComponent.GameState.Menu;
                                 m_MenuScreen.m_GameScreen.Disable();
                                 m_MenuScreen.Enable();
                                 if (m_bIsTrial == true)
@@ -202,15 +202,15 @@ namespace Bubbles
                 }
                 else
                 {
-                    if ((m_MenuScreen.m_nGameState == 2) && (m_MenuScreen.m_OptionsScreen.Enabled == false))
+                    if ((m_MenuScreen.m_nGameState == (int)MenuScreenComponent.GameState.Options) && (m_MenuScreen.m_OptionsScreen.Enabled == false))
                     {
                         m_MenuScreen.m_OptionsScreen.Enable();
                     }
                     else
                     {
-                        if (m_MenuScreen.m_nGameState != 0)
+                        if (m_MenuScreen.m_nGameState != (int)MenuScreenComponent.GameState.Menu)
                         {
-                            m_MenuScreen.m_nGameState = 0;
+                            m_MenuScreen.m_nGameState = (int)MenuScreenComponent.GameState.Menu;
                             m_MenuScreen.Enable();
                         }
                         else
