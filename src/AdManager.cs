@@ -27,12 +27,12 @@ namespace Tetris
 
         public AdManager(Game game) : base(game)
         {
-            CultureInfo CultureInfo = Thread.CurrentThread.CurrentUICulture;
-            CultureInfo cultureInfo = new CultureInfo("en-US");
-            if ((CultureInfo.Name != "de-DE") && (CultureInfo.Name != "en-GB") && (CultureInfo.Name != "en-US"))
+            CultureInfo currentCulture = Thread.CurrentThread.CurrentUICulture;
+            CultureInfo englishCulture = new CultureInfo("en-US");
+            if ((currentCulture.Name != "de-DE") && (currentCulture.Name != "en-GB") && (currentCulture.Name != "en-US"))
             {
-                Thread.CurrentThread.CurrentCulture = cultureInfo;
-                Thread.CurrentThread.CurrentUICulture = cultureInfo;
+                Thread.CurrentThread.CurrentCulture = englishCulture;
+                Thread.CurrentThread.CurrentUICulture = englishCulture;
             }
         }
 

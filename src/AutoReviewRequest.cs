@@ -49,14 +49,14 @@ namespace Tetris
         {
             if (m_nApplicationStarts == 3 && !m_bAskedForReview)
             {
-                List<string> lList = new List<string>();
-                lList.Add(m_Language == "Ger" ? "Ja" : "Yes");
-                lList.Add(m_Language == "Ger" ? "Nein" : "No");
+                List<string> buttons = new List<string>();
+                buttons.Add(m_Language == "Ger" ? "Ja" : "Yes");
+                buttons.Add(m_Language == "Ger" ? "Nein" : "No");
                 string text = m_Language == "Ger" ? "Du scheinst einige Zeit gespielt zu haben. Würdest du dem Spiel gerne eine Bewertung geben?" : "Seems that you have played some time. Would you like to review the app?";
                 Guide.BeginShowMessageBox(
                     (m_Language == "Ger" ? "Spiel bewerten" : "Review application") , 
                     text,
-                    lList,
+                    buttons,
                     0, MessageBoxIcon.None, new AsyncCallback(this.QuestionReviewApp), null);
                 m_bAskedForReview = true;
             }

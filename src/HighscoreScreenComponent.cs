@@ -81,19 +81,19 @@ namespace Tetris
 
         public override void Update(GameTime gameTime)
         {
-            Vector2 T = Vector2.Zero;
+            Vector2 touch = Vector2.Zero;
             while (TouchPanel.IsGestureAvailable)
             {
-                GestureSample s = TouchPanel.ReadGesture();
-                if (s.GestureType == GestureType.Tap)
+                GestureSample gesture = TouchPanel.ReadGesture();
+                if (gesture.GestureType == GestureType.Tap)
                 {
-                    T = s.Position;
+                    touch = gesture.Position;
                 }
             }
 
-            Rectangle _Touch = new Rectangle((int)T.X, (int)T.Y, 1, 1);
+            Rectangle TouchArea = new Rectangle((int)touch.X, (int)touch.Y, 1, 1);
 
-            if (_Touch.Intersects(new Rectangle(40, 700, 400, 60)))
+            if (TouchArea.Intersects(new Rectangle(40, 700, 400, 60)))
             {
                 List<string> buttons = new List<string>();
                 buttons.Add(m_Language == "Ger" ? "Ja" : "Yes");
