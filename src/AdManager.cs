@@ -82,7 +82,7 @@ namespace Tetris
             // Create a new SpriteBatch, which can be used to draw textures.
             spriteBatch = new SpriteBatch(this.Game.GraphicsDevice);
 
-            DemonJumpAd = Game.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("DemonJumpAd");
+            DemonJumpAd = Game.Content.Load<Texture2D>("DemonJumpAd");
 
             Disable();
 

@@ -69,7 +69,7 @@ namespace Tetris
             int? result = Guide.EndShowMessageBox(ar);  
             if (result == 0)  
             {
-                XnaUtilities.XUMarketplaceTools.ReviewApp();  
+                XUMarketplaceTools.ReviewApp();  
             } 
         }
 

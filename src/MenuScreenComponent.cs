@@ -69,7 +69,6 @@ namespace Tetris
 
         public override void Update(GameTime gameTime)
         {
-			bool bEscapePressed = GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed;
 			this.ProcessEvents();
 			
             base.Update(gameTime);

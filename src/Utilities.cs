@@ -58,10 +58,9 @@ namespace Tetris
 
         public static void SaveToFile(int content, string path)
         {
-            string filePath = path;
             using (IsolatedStorageFile storageFile = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(filePath, FileMode.Create, storageFile))
+                using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(path, FileMode.Create, storageFile))
                 {
                     using (StreamWriter write = new StreamWriter(stream))
                     {
@@ -73,12 +72,11 @@ namespace Tetris
 
         public static int LoadFromFile(string path)
         {
-            string filePath = path;
             try
             {
                 using (IsolatedStorageFile storageFile = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(filePath, FileMode.Open, storageFile))
+                    using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(path, FileMode.Open, storageFile))
                     {
                         using (StreamReader read = new StreamReader(stream))
                         {
@@ -102,11 +100,9 @@ namespace Tetris
 
         public static string LoadStringFromFile(string path)
         {
-            string filePath = path;
-
             using (IsolatedStorageFile storageFile = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(filePath, FileMode.Open, storageFile))
+                using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(path, FileMode.Open, storageFile))
                 {
                     using (StreamReader read = new StreamReader(stream))
                     {

@@ -164,7 +164,6 @@ namespace BubbleBuster
             Zelle[,] feld = new Zelle[m_Height, m_Width];
             CopyField(m_Feld, feld);
 
-            bool bGameOver = true;
             for (int y = 0; y < m_Height; y++)
             {
                 for (int x = 0; x < m_Width; x++)
@@ -180,7 +179,7 @@ namespace BubbleBuster
 
             m_bGameOver = true;
 
-            return bGameOver;
+            return true;
         }
 
         private void SelectZelle(Vector2 Zelle, Zelle[,] feld)
@@ -429,7 +428,6 @@ namespace BubbleBuster
 
         private bool IsDifferent(Zelle[,] Feld, Zelle[,] Feld2)
         {
-            bool bIsDifferent = false;
             for (int y = 0; y < m_Height; y++)
             {
                 for (int x = 0; x < m_Width; x++)
@@ -439,7 +437,7 @@ namespace BubbleBuster
                 }
             }
 
-            return bIsDifferent;
+            return false;
         }
 
         public void ProcessEvents(ref Vector2 Touch)
@@ -586,9 +584,9 @@ namespace BubbleBuster
                     Color c = Color.White;
 
                     if (m_Feld[i, j].m_bZeigeRandLinks)
-                        spriteBatch.Draw(m_TexturePixel, new Rectangle(10 + j * 46, (StartHeight == 0 ? 40 : 80) + 60 + i * 46 - (m_Feld[i, j].m_bZeigeRandOben ? 0 : 2), 2 + 0, 46 + (m_Feld[i, j].m_bZeigeRandOben ? 0 : 2) + (m_Feld[i, j].m_bZeigeRandUnten ? 0 : 2)), c);
+                        spriteBatch.Draw(m_TexturePixel, new Rectangle(10 + j * 46, (StartHeight == 0 ? 40 : 80) + 60 + i * 46 - (m_Feld[i, j].m_bZeigeRandOben ? 0 : 2), 2, 46 + (m_Feld[i, j].m_bZeigeRandOben ? 0 : 2) + (m_Feld[i, j].m_bZeigeRandUnten ? 0 : 2)), c);
                     if (m_Feld[i, j].m_bZeigeRandRechts)
-                        spriteBatch.Draw(m_TexturePixel, new Rectangle(10 + j * 46 + 46 - 2, (StartHeight == 0 ? 40 : 80) + 60 + i * 46 - (m_Feld[i, j].m_bZeigeRandOben ? 0 : 2), 2 + 0, 46 + (m_Feld[i, j].m_bZeigeRandOben ? 0 : 2) + (m_Feld[i, j].m_bZeigeRandUnten ? 0 : 2)), c);
+                        spriteBatch.Draw(m_TexturePixel, new Rectangle(10 + j * 46 + 46 - 2, (StartHeight == 0 ? 40 : 80) + 60 + i * 46 - (m_Feld[i, j].m_bZeigeRandOben ? 0 : 2), 2, 46 + (m_Feld[i, j].m_bZeigeRandOben ? 0 : 2) + (m_Feld[i, j].m_bZeigeRandUnten ? 0 : 2)), c);
                     if (m_Feld[i, j].m_bZeigeRandOben)
                         spriteBatch.Draw(m_TexturePixel, new Rectangle(10 + j * 46, (StartHeight == 0 ? 40 : 80) + 60 + i * 46, 46, 2), c);
                     if (m_Feld[i, j].m_bZeigeRandUnten)
