@@ -2,8 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
-using Microsoft.Advertising.Mobile.Xna;
-using Microsoft.Advertising.Mobile.Common;
 
 namespace Tetris
 {

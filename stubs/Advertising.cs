@@ -11,10 +11,6 @@ namespace Microsoft.Advertising
     }
 }
 
-namespace Microsoft.Advertising.Mobile.Common
-{
-}
-
 namespace Microsoft.Advertising.Mobile.Xna
 {
     using Microsoft.Advertising;
